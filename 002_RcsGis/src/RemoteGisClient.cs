@@ -203,9 +203,9 @@ namespace RcsGis
 				 }
 				 return list;
 			 };
-			// The property is read once, at construction. A handler assigned to
-			// IncidentContextMenuOnOpened later is never attached.
-			GisPublicContracts.Graphic.Incident.IncidentContextMenu.OnOpenedAction += IncidentContextMenuOnOpened;
+			// The property is read each time the menu opens, so a handler assigned to
+			// IncidentContextMenuOnOpened later (RemoteGisAlarmPlan) is called too.
+			GisPublicContracts.Graphic.Incident.IncidentContextMenu.OnOpenedAction += incident => IncidentContextMenuOnOpened?.Invoke(incident);
 			GisPublicContracts.Graphic.Vehicle.VehicleContextMenu.GetMenuItems = () =>
 			{
 				List<object> list = new List<object>();
