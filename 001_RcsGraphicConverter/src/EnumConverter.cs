@@ -24,7 +24,7 @@ namespace RcsGraphic.Converter
             object returnValue = null;
 
             // Starts from the default of a value type so the result is never null when no enum
-            // type is given.
+            // type or no value is given.
             if (targetType.IsValueType)
                 returnValue = Activator.CreateInstance(targetType);
 
@@ -32,7 +32,7 @@ namespace RcsGraphic.Converter
 
             // The parsed member is then changed to the target type, for example to its underlying
             // number.
-            if (type != null)
+            if (type != null && value != null)
                 returnValue = System.Convert.ChangeType(Enum.Parse(type, value.ToString() ?? string.Empty), targetType);
 
             return returnValue;
