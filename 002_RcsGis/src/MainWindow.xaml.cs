@@ -181,7 +181,8 @@ namespace RcsGis
             // The state is applied after the bounds, so the corrected position becomes the restore
             // bounds before any maximize or minimize takes effect.
             WindowState = windowState;
-            _notifyWindoswChange = true;
+            // Re-enabled only after the layout pass, which raises the size change of this request.
+            Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => _notifyWindoswChange = true));
         }
         private void GisClient_RequiresWindowToTop()
         {

@@ -41,6 +41,8 @@ namespace RcsGis
             {
                 _dispatcher?.Invoke(() =>
                 {
+                    // A second reply for the same incident replaces the list instead of adding to it.
+                    AlarmPlanCollection.Clear();
                     AlarmPlanForGis prevAlarmPlanItem = null;
                     foreach (var alarmPlanItem in alarmPlanList)
                     {

@@ -366,7 +366,8 @@ namespace RcsGis
 								} while (!pipeClient.IsMessageComplete);
 								memoryStream.Seek(0, SeekOrigin.Begin);
 								// An empty read, such as one when the server side closes, produces
-								// no message. The loop then ends because IsConnected turns false.
+								// no message. The loop then ends because IsConnected turns false,
+								// and the cancel after it schedules the reconnect.
 								if (memoryStream.Length > 0)
 								{
 									var messageList = JsonSerializer.Deserialize(memoryStream.ToArray(), GisMessageContext.Default.ListGisMessage);
@@ -387,6 +388,7 @@ namespace RcsGis
 							cancelTokenSource.Cancel();
 						}
 					}
+					cancelTokenSource.Cancel();
 				}
 				catch (Exception exc)
 				{
@@ -740,10 +742,13 @@ namespace RcsGis
 										_rcsAdapter.RemovePlannedRoutes();
 										break;
 									case ("SetCrosshair"):
+										// A key that is already in use replaces its crosshair, so
+										// the old one is removed from the map first.
+										if (_crosshairDictionary.Remove(paramList[2].GetInt64(), out long oldCrosshairId))
+										{
+											_rcsAdapter.RemoveCrosshair(oldCrosshairId);
+										}
 										var setCrosshairId = await _rcsAdapter.SetCrosshairAsync(paramList[0].GetDouble(), paramList[1].GetDouble(), paramList[2].GetInt64());
-										// Dictionary.Add throws if the same key arrives twice.
-										// That message then fails and is logged, and the crosshair
-										// already drawn is not tracked.
 										_crosshairDictionary.Add(paramList[2].GetInt64(), setCrosshairId);
 										break;
 									case ("RemoveCrosshair"):
