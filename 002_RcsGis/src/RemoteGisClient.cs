@@ -78,7 +78,7 @@ namespace RcsGis
 			// The application dispatcher is captured so that received commands run on the UI
 			// thread.
 			_dispatcher = System.Windows.Application.Current.Dispatcher;
-			Inicialize();
+			Initialize();
 		}
 		public void GetAlarmPlan(long incidentId)
 		{
@@ -113,7 +113,7 @@ namespace RcsGis
 				Task.Delay(2000).ContinueWith((task) => { _windowsStateChange = false; });
 			}
 		}
-		private void Inicialize()
+		private void Initialize()
 		{
 			_rcsAdapter.AssignVehicleToIncident += (vehicleId, incidentId) =>
 			{
@@ -166,14 +166,14 @@ namespace RcsGis
 			_rcsAdapter.FeatureSelected += (id) => { SendGisMessage("FeatureSelected", new List<object> { id }); };
 			_rcsAdapter.MapRendering += (x, y) => { SendGisMessage("MapRendering", null); };
 			_rcsAdapter.MapRendered += (x, y) => { SendGisMessage("MapRendered", null); };
-			_rcsAdapter.NewRouteEvent += (stopPoints, routeVertexes, routeLength, routeTime, streeViewUrl, routeDirections) =>
+			_rcsAdapter.NewRouteEvent += (stopPoints, routeVertexes, routeLength, routeTime, streetViewUrl, routeDirections) =>
 			{
 				SendGisMessage("NewRouteEvent", new List<object> {
 					JsonSerializer.SerializeToUtf8Bytes(stopPoints.ToList()),
 					JsonSerializer.SerializeToUtf8Bytes(routeVertexes.ToList()),
 					routeLength,
 					routeTime,
-					streeViewUrl});
+					streetViewUrl});
 			};
 			_rcsAdapter.GisStartedEvent += (x, y) => { SendGisMessage("GisStartedEvent", null); };
 			_rcsAdapter.PositionClick += (x, y) => { SendGisMessage("PositionClick", new List<object> { x, y }); };
@@ -259,12 +259,12 @@ namespace RcsGis
 		private void Start()
 		{
 			var senderToken = new CancellationTokenSource();
-			var recieverToken = new CancellationTokenSource();
+			var receiverToken = new CancellationTokenSource();
 			// Disposing the previous linked source here happens inside a restart scheduled by that
 			// source's own cancellation callback. The old sender and reader tokens are never
 			// disposed.
 			_cancellationTokenSource?.Dispose();
-			_cancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(senderToken.Token, recieverToken.Token);
+			_cancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(senderToken.Token, receiverToken.Token);
 			// This callback fires when either the sender or the reader cancels. It stops the other
 			// side too, then rebuilds both pipes after 5 seconds. The rebuild happens only while
 			// _keepAlive is still true.
@@ -274,14 +274,14 @@ namespace RcsGis
 				{
 					senderToken.Cancel();
 				}
-				if (!recieverToken.IsCancellationRequested)
+				if (!receiverToken.IsCancellationRequested)
 				{
-					recieverToken.Cancel();
+					receiverToken.Cancel();
 				}
 				Task.Delay(5000).ContinueWith((task) => { if (_keepAlive) { Start(); } });
 			});
 			StartMessageSender(senderToken);
-			StartMessageReciever(recieverToken);
+			StartMessageReceiver(receiverToken);
 		}
 		protected void OnPropertyChanged([CallerMemberName] string? propName = null)
 		{
@@ -315,11 +315,11 @@ namespace RcsGis
 							}
 							try
 							{
-								var lenghtMessage = JsonSerializer.SerializeToUtf8Bytes(messageList, GisMessageContext.Default.ListGisMessage);
+								var messageBytes = JsonSerializer.SerializeToUtf8Bytes(messageList, GisMessageContext.Default.ListGisMessage);
 								// With message transmission mode, each write is one pipe message.
 								// The receiving side can therefore deserialize one whole list per
 								// message.
-								await pipeClient.WriteAsync(lenghtMessage, 0, lenghtMessage.Length);
+								await pipeClient.WriteAsync(messageBytes, 0, messageBytes.Length);
 							}
 							catch (Exception exc)
 							{
@@ -339,7 +339,7 @@ namespace RcsGis
 				}
 			}, cancelTokenSource.Token, TaskCreationOptions.LongRunning, TaskScheduler.Default);
 		}
-		private void StartMessageReciever(CancellationTokenSource cancelTokenSource)
+		private void StartMessageReceiver(CancellationTokenSource cancelTokenSource)
 		{
 			Task.Factory.StartNew(async () =>
 			{
@@ -361,7 +361,7 @@ namespace RcsGis
 							{
 								do
 								{
-									bytesRead = await pipeClient.ReadAsync(buffer, 0, 10240, cancelTokenSource.Token);
+									bytesRead = await pipeClient.ReadAsync(buffer, 0, buffer.Length, cancelTokenSource.Token);
 									memoryStream.Write(buffer, 0, bytesRead);
 								} while (!pipeClient.IsMessageComplete);
 								memoryStream.Seek(0, SeekOrigin.Begin);
@@ -498,24 +498,24 @@ namespace RcsGis
 										_rcsAdapter.AddVehicle(otherVehicle);
 										break;
 									case ("RemoveVehicle"):
-										var vehicle2Json = paramList[0];
-										var vehicle2 = JsonSerializer.Deserialize<Vehicle>(vehicle2Json.GetBytesFromBase64()) ?? throw new Exception("Nepodařilo se převést na třídu");
-										_rcsAdapter.RemoveVehicle(vehicle2);
+										var removeVehicleJson = paramList[0];
+										var removeVehicle = JsonSerializer.Deserialize<Vehicle>(removeVehicleJson.GetBytesFromBase64()) ?? throw new Exception("Nepodařilo se převést na třídu");
+										_rcsAdapter.RemoveVehicle(removeVehicle);
 										break;
 									case ("RemoveOtherVehicle"):
-										var otherVehicle2Json = paramList[0];
-										var otherVehicle2 = JsonSerializer.Deserialize<OtherVehicle>(otherVehicle2Json.GetBytesFromBase64()) ?? throw new Exception("Nepodařilo se převést na třídu");
-										_rcsAdapter.RemoveOtherVehicle(otherVehicle2);
+										var removeOtherVehicleJson = paramList[0];
+										var removeOtherVehicle = JsonSerializer.Deserialize<OtherVehicle>(removeOtherVehicleJson.GetBytesFromBase64()) ?? throw new Exception("Nepodařilo se převést na třídu");
+										_rcsAdapter.RemoveOtherVehicle(removeOtherVehicle);
 										break;
 									case ("UpdateVehicle"):
-										var vehicle3Json = paramList[0];
-										var vehicle3 = JsonSerializer.Deserialize<Vehicle>(vehicle3Json.GetBytesFromBase64()) ?? throw new Exception("Nepodařilo se převést na třídu");
-										_rcsAdapter.UpdateVehicle(vehicle3);
+										var updateVehicleJson = paramList[0];
+										var updateVehicle = JsonSerializer.Deserialize<Vehicle>(updateVehicleJson.GetBytesFromBase64()) ?? throw new Exception("Nepodařilo se převést na třídu");
+										_rcsAdapter.UpdateVehicle(updateVehicle);
 										break;
 									case ("UpdateOtherVehicle"):
-										var otherVehicle3Json = paramList[0];
-										var otherVehicle3 = JsonSerializer.Deserialize<OtherVehicle>(otherVehicle3Json.GetBytesFromBase64()) ?? throw new Exception("Nepodařilo se převést na třídu");
-										_rcsAdapter.UpdateVehicle(otherVehicle3);
+										var updateOtherVehicleJson = paramList[0];
+										var updateOtherVehicle = JsonSerializer.Deserialize<OtherVehicle>(updateOtherVehicleJson.GetBytesFromBase64()) ?? throw new Exception("Nepodařilo se převést na třídu");
+										_rcsAdapter.UpdateVehicle(updateOtherVehicle);
 										break;
 									case ("ZoomToMapPoint"):
 										_rcsAdapter.ZoomToMapPoint(paramList[0].GetInt64(), GetGisType(paramList[1].GetString()));
@@ -554,9 +554,9 @@ namespace RcsGis
 											// minus 40. For example, with a height of 960 the
 											// divisor is 960 / 2 × 25.4 / 96 − 40 = 87. Only half
 											// the last known height is used, but the full width.
-											var wt = (Math.Abs(b2 - b1) * 1000) / (_lastHeight / 2 * 25.4 / 96 - 40);
-											var ht = (Math.Abs(bx2 - bx1) * 1000) / (_lastWidth * 25.4 / 96 - 40);
-											_rcsAdapter.ZoomToCoordinatesAndScale(-bc2, -bc1, wt > ht ? wt : ht, 102067);
+											var heightScale = (Math.Abs(b2 - b1) * 1000) / (_lastHeight / 2 * 25.4 / 96 - 40);
+											var widthScale = (Math.Abs(bx2 - bx1) * 1000) / (_lastWidth * 25.4 / 96 - 40);
+											_rcsAdapter.ZoomToCoordinatesAndScale(-bc2, -bc1, heightScale > widthScale ? heightScale : widthScale, 102067);
 										}
 										break;
 									case ("ZoomToSelectedItems"):

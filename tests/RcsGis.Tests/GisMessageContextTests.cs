@@ -9,7 +9,7 @@ public class GisMessageContextTests
     [Fact]
     public void BatchRoundTripsThroughSourceGeneratedContext()
     {
-        // Odeslání jako ve StartMessageSender, čtení jako ve StartMessageReciever a ProcessMessage.
+        // Odeslání jako ve StartMessageSender, čtení jako ve StartMessageReceiver a ProcessMessage.
         var payload = JsonSerializer.SerializeToUtf8Bytes(new List<AlarmPlanForGis> { new() { AlarmDegree = 2 } });
         var batch = new List<GisMessage>
         {
