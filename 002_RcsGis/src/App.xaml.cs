@@ -69,7 +69,7 @@ namespace RcsGis
             AppDomain.CurrentDomain.UnhandledException += AppDomain_UnhandledException;
             // Unobserved task exceptions are raised only when a faulted task is finalized, so they
             // can be logged long after the failure.
-            TaskScheduler.UnobservedTaskException += TaskScheduler_UnobservedTaskException1;
+            TaskScheduler.UnobservedTaskException += TaskScheduler_UnobservedTaskException;
 
             // ConfigureLogger must run before ConfigureServices. AddSerilog there writes through
             // the global Log.Logger set here.
@@ -250,7 +250,7 @@ namespace RcsGis
             if (e.ExceptionObject is Exception ex && _logger != null)
                 LogMessages.AppDomainUnhandledException(_logger, ex, e.IsTerminating);
         }
-        private void TaskScheduler_UnobservedTaskException1(object? sender, UnobservedTaskExceptionEventArgs e)
+        private void TaskScheduler_UnobservedTaskException(object? sender, UnobservedTaskExceptionEventArgs e)
         {
             //Pokud task je spuštěn přes Task.Run(() => ...) tak se nejprve vždy loguje jako System.AggregateException zobrazující se ve file při opravě z WorkerThreadAnalyzer - .
             //Pokud ale je takto spuštěn task přes serviceProvider.GetRequiredService<DiCommandDispatcher>().SendCommand<IPluginDownloaderService>(x => x.Download("OrGISPlugin"));

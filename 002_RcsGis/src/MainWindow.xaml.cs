@@ -30,7 +30,7 @@ namespace RcsGis
         private readonly IGisAlarmPlan _gisAlarmPlan;
         private readonly RemoteGisClient _gisClient;
         private List<IWindow> _pluginWindowList = new List<IWindow>();
-        private bool _notifyWindoswChange = true;
+        private bool _notifyWindowChange = true;
 
         public MainWindow(ILogger<MainWindow> logger
             , IGisTooltip gisTooltip
@@ -107,7 +107,7 @@ namespace RcsGis
                 if (_pluginWindowList.Count == 1)
                 {
                     ContentGrid.Children.Clear();
-                    ContentGrid.Children.Add(pluginWindow as UIElement);
+                    ContentGrid.Children.Add(windowElem);
                 }
             }
         }
@@ -131,7 +131,7 @@ namespace RcsGis
 
         private void Window_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            if (_notifyWindoswChange)
+            if (_notifyWindowChange)
             {
                 _gisClient.GisWindowSizeChanged(Top, Left, Width, Height, WindowState);
             }
@@ -139,7 +139,7 @@ namespace RcsGis
 
         private void Window_StateChanged(object sender, EventArgs e)
         {
-            if (_notifyWindoswChange)
+            if (_notifyWindowChange)
             {
                 _gisClient.GisWindowStateChanged(WindowState);
             }
@@ -169,7 +169,7 @@ namespace RcsGis
             // Suppresses the size and state reports while the client's own request is applied, so
             // the window does not echo the requested placement back to the client as if the user
             // had changed it.
-            _notifyWindoswChange = false;
+            _notifyWindowChange = false;
             // Manual sizing is set first so that the requested width and height are not overridden
             // by content sizing.
             SizeToContent = SizeToContent.Manual;
@@ -182,7 +182,7 @@ namespace RcsGis
             // bounds before any maximize or minimize takes effect.
             WindowState = windowState;
             // Re-enabled only after the layout pass, which raises the size change of this request.
-            Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => _notifyWindoswChange = true));
+            Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => _notifyWindowChange = true));
         }
         private void GisClient_RequiresWindowToTop()
         {
