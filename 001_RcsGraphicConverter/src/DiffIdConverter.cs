@@ -16,7 +16,7 @@ namespace RcsGraphic.Converter
             // Anything other than exactly two set values gives false; one null and one non-null
             // counts as a change, two nulls do not.
             if (values.Count() == 2 && values[0] != DependencyProperty.UnsetValue && values[1] != DependencyProperty.UnsetValue)
-                return values[0] == null && values[1] != null || values[0] != null && values[1] == null || values[0] != null && values[1] != null && !values[0].ToString().Equals(values[1].ToString()) ? true : false;
+                return values[0] == null && values[1] != null || values[0] != null && values[1] == null || values[0] != null && values[1] != null && !values[0].ToString().Equals(values[1].ToString());
 
             return false;
         }

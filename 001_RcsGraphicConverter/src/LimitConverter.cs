@@ -18,11 +18,11 @@ namespace RcsGraphic.Converter
             double doubleValue = System.Convert.ToDouble(value);
 
 
-            if (parameter != null && parameter is string)
+            if (parameter is string parameterText)
             {
                 // Parameter "5,0.3,1" with value 5 gives 0.3 because the start is inclusive on the
                 // out-of-range side; value 6 gives 1.
-                string[] parameterValues = (parameter as string)?.Split(',') ?? new string[] { };
+                string[] parameterValues = parameterText.Split(',');
                 if (parameterValues.Count() > 0)
                 {
                     // The parameter parts are parsed with the invariant culture, so decimals in

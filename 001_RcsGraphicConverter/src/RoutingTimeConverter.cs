@@ -43,8 +43,8 @@ namespace RcsGraphic.Converter
 
             // The TextBlock is passed on so the routing service can set the refined travel time on
             // it itself.
-            TextBlock? routingTimeTextBox = values[2] as TextBlock;
-            if (routingTimeTextBox == null)
+            TextBlock? routingTimeTextBlock = values[2] as TextBlock;
+            if (routingTimeTextBlock == null)
             {
                 return string.Empty;
             }
@@ -55,7 +55,7 @@ namespace RcsGraphic.Converter
             {
                 // The first run may use a straight-line estimate while the router is not ready;
                 // the later refined run replaces it.
-                return gisRouting.CalculateRoutingTime(distanceInMeters, routingTimeTextBox);
+                return gisRouting.CalculateRoutingTime(distanceInMeters, routingTimeTextBlock);
             }
             else
             {
