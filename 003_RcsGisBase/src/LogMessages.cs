@@ -63,7 +63,7 @@ public static partial class LogMessages
     [LoggerMessage(
         EventId = 1102,
         Level = LogLevel.Error,
-        Message = $"Pipe from GIS")]
+        Message = "Pipe from GIS")]
     public static partial void GisPipeSenderError(
         this ILogger logger,
         Exception ex);
